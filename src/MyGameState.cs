@@ -1,0 +1,9 @@
+using Microsoft.Xna.Framework.Storage;
+
+namespace MechFish
+{
+    public class MyGameState
+    {
+        public StorageDevice Device;
+    }
+}
