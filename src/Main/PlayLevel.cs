@@ -690,7 +690,7 @@ namespace MechFish
                 activedeathfish = 0;
 
                 //update all level elements...
-                for (i = el.Count()-1; i >= 0; i--)
+                for (int i = el.Count()-1; i >= 0; i--)
                 {
                     GameElement e = el[i];
 
