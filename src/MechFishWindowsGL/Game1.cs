@@ -967,7 +967,7 @@ namespace MechFish
         {
             GraphicsDevice.Clear(activeScene.backColor);
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             base.Draw(gameTime);
 
