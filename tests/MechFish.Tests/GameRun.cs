@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MechFish.Tests
+{
+    // Runs Game1 through Game.Run() as Program.Main joins it (with the stand-in controller), and
+    // plays a script of steps, one step at a time, each Update. The save folder is a fresh one per run
+    // unless a run is handed the folder of an earlier one.
+    public class GameRun
+    {
+        public Game1 game;
+        public VirtualGamePad pad;
+        public string saveDir;
+        readonly List<KeyValuePair<string, Func<bool>>> steps = new List<KeyValuePair<string, Func<bool>>>();
+
+        public GameRun(string saveDir = null)
+        {
+            this.saveDir = saveDir ?? Directory.CreateTempSubdirectory("mechfish").FullName;
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", this.saveDir);
+            game = new Game1();
+            pad = new VirtualGamePad(game);
+            game.Components.Add(pad);
+        }
+
+        public string SaveFile
+        {
+            get { return Path.Combine(saveDir, "MechFish", "MechFishGameInfo", "savegame.sav"); }
+        }
+
+        public GameRun Until(string what, Func<bool> done)
+        {
+            steps.Add(new KeyValuePair<string, Func<bool>>(what, done));
+            return this;
+        }
+
+        public GameRun Do(Action action)
+        {
+            return Until(action.Method.Name, () => { action(); return true; });
+        }
+
+        public GameRun Wait(int frames)
+        {
+            int left = frames;
+            return Until("wait " + frames, () => --left <= 0);
+        }
+
+        public GameRun Hold(Keys key, int frames)
+        {
+            return Do(() => pad.Held.Add(key)).Wait(frames).Do(() => pad.Held.Remove(key)).Wait(6);
+        }
+
+        public GameRun Press(Keys key)
+        {
+            return Hold(key, 6);
+        }
+
+        public GameRun Title()
+        {
+            return Until("title screen", () => game.activeScene == game.titleScreen && game.titleScreen.fullyloaded);
+        }
+
+        public GameRun Menu()
+        {
+            return Title().Press(Keys.A).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded"));
+        }
+
+        // Runs the script; the game exits when the script is done, or fails on a step that takes too long.
+        public void Run(int maxFramesPerStep = 3600)
+        {
+            string failed = null;
+            int step = 0, frames = 0;
+            game.Components.Add(new Driver(game, () =>
+            {
+                if (failed != null || step >= steps.Count)
+                    return true;
+                if (steps[step].Value())
+                {
+                    step++;
+                    frames = 0;
+                }
+                else if (++frames > maxFramesPerStep)
+                    failed = steps[step].Key;
+                return failed != null || step >= steps.Count;
+            }));
+            using (game)
+            {
+                game.Run();
+            }
+            Assert.True(failed == null && step == steps.Count, "timed out at: " + (failed ?? (step < steps.Count ? steps[step].Key : "")));
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            return (T)FieldInfo(o, name).GetValue(o);
+        }
+
+        public static void SetField(object o, string name, object value)
+        {
+            FieldInfo(o, name).SetValue(o, value);
+        }
+
+        static FieldInfo FieldInfo(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                    return f;
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
+        }
+
+        class Driver : GameComponent
+        {
+            readonly Func<bool> tick;
+
+            public Driver(Game game, Func<bool> tick) : base(game)
+            {
+                this.tick = tick;
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                if (tick())
+                    Game.Exit();
+            }
+        }
+    }
+}
