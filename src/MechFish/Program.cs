@@ -9,6 +9,7 @@ namespace MechFish
         {
             using (Game1 game = new Game1())
             {
+                game.Components.Add(new VirtualGamePad(game));
                 game.Run();
             }
         }

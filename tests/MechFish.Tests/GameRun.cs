@@ -19,6 +19,7 @@ namespace MechFish.Tests
         public VirtualGamePad pad;
         public string saveDir;
         readonly List<KeyValuePair<string, Func<bool>>> steps = new List<KeyValuePair<string, Func<bool>>>();
+        int exitStep = -1;
 
         public GameRun(string saveDir = null)
         {
@@ -45,6 +46,14 @@ namespace MechFish.Tests
             return Until(action.Method.Name, () => { action(); return true; });
         }
 
+        // The game is expected to exit by itself on this key.
+        public GameRun ExitsOn(Keys key)
+        {
+            Do(() => pad.Held.Add(key));
+            exitStep = steps.Count;
+            return Until("the game exits", () => false);
+        }
+
         public GameRun Wait(int frames)
         {
             int left = frames;
@@ -61,26 +70,39 @@ namespace MechFish.Tests
             return Hold(key, 6);
         }
 
+        // Skips the logo with A, as a player may.
         public GameRun Title()
         {
-            return Until("title screen", () => game.activeScene == game.titleScreen && game.titleScreen.fullyloaded);
+            return Until("logo", () => game.activeScene == game.logoScreen).Wait(10).Press(Keys.A)
+                .Until("title screen", () => game.activeScene == game.titleScreen && game.titleScreen.fullyloaded);
         }
 
         public GameRun Menu()
         {
-            return Title().Press(Keys.A).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded"));
+            return Title().Press(Keys.A).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded")).Wait(5);
         }
 
         // Runs the script; the game exits when the script is done, or fails on a step that takes too long.
-        public void Run(int maxFramesPerStep = 3600)
+        public void Run(int maxFramesPerStep = 1200)
         {
             string failed = null;
+            Exception error = null;
             int step = 0, frames = 0;
             game.Components.Add(new Driver(game, () =>
             {
                 if (failed != null || step >= steps.Count)
                     return true;
-                if (steps[step].Value())
+                bool done;
+                try
+                {
+                    done = steps[step].Value();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                    return true;
+                }
+                if (done)
                 {
                     step++;
                     frames = 0;
@@ -89,11 +111,15 @@ namespace MechFish.Tests
                     failed = steps[step].Key;
                 return failed != null || step >= steps.Count;
             }));
-            using (game)
-            {
-                game.Run();
-            }
-            Assert.True(failed == null && step == steps.Count, "timed out at: " + (failed ?? (step < steps.Count ? steps[step].Key : "")));
+            // Not disposed: MonoGame cannot bring SDL's GL and OpenAL up again in the same process after that.
+            // SDL stays up, so the stand-in controller is unplugged for the next game to plug in its own.
+            game.Run();
+            if (Field<IntPtr>(pad, "joystick") != IntPtr.Zero)
+                typeof(VirtualGamePad).GetMethod("Unplug", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pad, null);
+            if (error != null)
+                throw new Exception("at: " + steps[step].Key, error);
+            Assert.True(failed == null, "timed out at: " + failed);
+            Assert.True(step == steps.Count || step == exitStep, "the game exited at: " + (step < steps.Count ? steps[step].Key : ""));
         }
 
         public static T Field<T>(object o, string name)
