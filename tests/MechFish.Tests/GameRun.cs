@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -80,6 +81,24 @@ namespace MechFish.Tests
         public GameRun Menu()
         {
             return Title().Press(Keys.A).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded")).Wait(5);
+        }
+
+        public GameRun NewGame()
+        {
+            return Menu().Press(Keys.A).Until("game list", () => game.activeScene == game.gameList && game.gameList.Visible);
+        }
+
+        public GameRun LevelList()
+        {
+            return NewGame().Press(Keys.A).Until("level list", () => game.activeScene == game.levelList && game.levelList.Visible);
+        }
+
+        // Writes a save file for the run to load at start.
+        public void Save(GameInfo gameInfo)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
+            using (FileStream stream = File.Create(SaveFile))
+                new XmlSerializer(typeof(GameInfo)).Serialize(stream, gameInfo);
         }
 
         // Runs the script; the game exits when the script is done, or fails on a step that takes too long.
