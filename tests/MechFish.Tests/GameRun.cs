@@ -21,6 +21,7 @@ namespace MechFish.Tests
         public string saveDir;
         readonly List<KeyValuePair<string, Func<bool>>> steps = new List<KeyValuePair<string, Func<bool>>>();
         int exitStep = -1;
+        static readonly List<Game1> finished = new List<Game1>();
 
         public GameRun(string saveDir = null)
         {
@@ -93,12 +94,27 @@ namespace MechFish.Tests
             return NewGame().Press(Keys.A).Until("level list", () => game.activeScene == game.levelList && game.levelList.Visible);
         }
 
+        // Plays a mission from the level list, once its start delay is over.
+        public GameRun Mission(int levelNum)
+        {
+            return LevelList()
+                .Do(() => { game.gameInfo.unlocked[levelNum * 10] = true; game.levelList.levelNum = levelNum; })
+                .Press(Keys.A)
+                .Until("mission " + levelNum, () => game.activeScene == game.level && Field<int>(game.level, "startdelay") == 0);
+        }
+
         // Writes a save file for the run to load at start.
         public void Save(GameInfo gameInfo)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
             using (FileStream stream = File.Create(SaveFile))
                 new XmlSerializer(typeof(GameInfo)).Serialize(stream, gameInfo);
+        }
+
+        public GameInfo Saved()
+        {
+            using (FileStream stream = File.OpenRead(SaveFile))
+                return (GameInfo)new XmlSerializer(typeof(GameInfo)).Deserialize(stream);
         }
 
         // Runs the script; the game exits when the script is done, or fails on a step that takes too long.
@@ -130,9 +146,11 @@ namespace MechFish.Tests
                     failed = steps[step].Key;
                 return failed != null || step >= steps.Count;
             }));
-            // Not disposed: MonoGame cannot bring SDL's GL and OpenAL up again in the same process after that.
-            // SDL stays up, so the stand-in controller is unplugged for the next game to plug in its own.
+            // Not disposed, and kept from the finalizer: MonoGame cannot bring SDL's GL and OpenAL up again in
+            // the same process after that. SDL stays up, so the stand-in controller is unplugged for the next
+            // game to plug in its own.
             game.Run();
+            finished.Add(game);
             if (Field<IntPtr>(pad, "joystick") != IntPtr.Zero)
                 typeof(VirtualGamePad).GetMethod("Unplug", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pad, null);
             if (error != null)
