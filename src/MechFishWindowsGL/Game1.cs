@@ -485,7 +485,7 @@ namespace MechFish
                                     activeSceneBehindPopup.Dispose();
                                     Components.Remove(popupMenu);
                                     popupMenu.Dispose();
-                                    Components.Remove(level);
+                                    Components.Remove(activeSceneBehindPopup);
                                     popupMenu.hideResume = true;
                                     popupMenu.selected = 0;
                                     highScoreList = new HighScoreList(this, false);

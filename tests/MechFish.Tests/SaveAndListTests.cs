@@ -149,6 +149,7 @@ namespace MechFish.Tests
                .Until("high scores", () => game.activeScene == game.highScoreList)
                .Press(Keys.A)
                .Until("title", () => game.activeScene == game.titleScreen && game.titleScreen.fullyloaded)
+               .Do(() => Assert.DoesNotContain(game.levelList, game.Components))
                .Press(Keys.A)
                .Until("menu", () => game.activeScene == game.popupMenu && GameRun.Field<bool>(game.popupMenu, "mifullyloaded"))
                .Hold(Keys.K, 120)
