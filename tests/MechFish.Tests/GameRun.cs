@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -101,6 +102,27 @@ namespace MechFish.Tests
                 .Do(() => { game.gameInfo.unlocked[levelNum * 10] = true; game.levelList.levelNum = levelNum; })
                 .Press(Keys.A)
                 .Until("mission " + levelNum, () => game.activeScene == game.level && Field<int>(game.level, "startdelay") == 0);
+        }
+
+        // Runs rules on the title screen of a running game.
+        public static void OnTitle(Action<Game1> rules)
+        {
+            GameRun run = new GameRun();
+            run.Title().Do(() => rules(run.game)).Run();
+        }
+
+        // Runs a test with the billing stand-in switched to the full game.
+        public static void FullGame(Action test)
+        {
+            try
+            {
+                Guide.IsTrialMode = false;
+                test();
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
         }
 
         // Writes a save file for the run to load at start.

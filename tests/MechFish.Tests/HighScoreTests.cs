@@ -8,17 +8,16 @@ namespace MechFish.Tests
         // The rules run on the title screen of a running game, on its own GameInfo.
         static void Check(Action<Game1> rules, params int[] scores)
         {
-            GameRun run = new GameRun();
-            run.Title().Do(() =>
+            GameRun.OnTitle(game =>
             {
                 for (int i = 0; i < scores.Length; i++)
                 {
-                    run.game.gameInfo.highScore[i] = scores[i];
-                    run.game.gameInfo.highScoreName[i] = "P" + i;
+                    game.gameInfo.highScore[i] = scores[i];
+                    game.gameInfo.highScoreName[i] = "P" + i;
                 }
-                run.game.playerInfo.name = "(guest)";
-                rules(run.game);
-            }).Run();
+                game.playerInfo.name = "(guest)";
+                rules(game);
+            });
         }
 
         // A new score goes in above the first lower one; the rest copy down and the tenth drops off.

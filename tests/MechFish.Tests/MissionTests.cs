@@ -1,6 +1,5 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -178,9 +177,8 @@ namespace MechFish.Tests
         {
             GameRun run = new GameRun();
             Game1 game = run.game;
-            try
+            GameRun.FullGame(() =>
             {
-                Guide.IsTrialMode = false;
                 run.Mission(0)
                    .Do(() => { foreach (SelectableLevel l in game.levelList.levelName.Skip(1)) l.completed = true; })
                    .Do(() => SkipToEnd(game))
@@ -190,11 +188,7 @@ namespace MechFish.Tests
                    .Press(Keys.A)
                    .Until("high scores", () => game.activeScene == game.highScoreList)
                    .Run();
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
+            });
         }
     }
 }

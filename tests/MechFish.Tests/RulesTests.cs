@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -9,31 +8,12 @@ namespace MechFish.Tests
 {
     public class RulesTests
     {
-        static void OnTitle(System.Action<Game1> rules)
-        {
-            GameRun run = new GameRun();
-            run.Title().Do(() => rules(run.game)).Run();
-        }
-
-        static void FullGame(System.Action test)
-        {
-            try
-            {
-                Guide.IsTrialMode = false;
-                test();
-            }
-            finally
-            {
-                Guide.IsTrialMode = true;
-            }
-        }
-
         // A level string builds its elements: a checkpoint for each 'c', 200 apart for each space,
         // the end after the last one; and each mission names the missions it unlocks.
         [Fact]
         public void LevelStringBuildsElements()
         {
-            OnTitle(game =>
+            GameRun.OnTitle(game =>
             {
                 Level level = new Level(game, 1, "");
                 Assert.Equal(15, level.checkpoints.Count);
@@ -51,7 +31,7 @@ namespace MechFish.Tests
         [Fact]
         public void CollidedHitsOpaquePixelsInsideTheBox()
         {
-            OnTitle(game =>
+            GameRun.OnTitle(game =>
             {
                 GameObj crate = new GameObj(game, "spr_crate");
                 Vector2 at = new Vector2(100, 100);
@@ -80,7 +60,7 @@ namespace MechFish.Tests
                .Do(() => Assert.Equal(score + 100, game.playerInfo.score))
                .Run();
 
-            FullGame(() =>
+            GameRun.FullGame(() =>
             {
                 GameRun off = new GameRun();
                 off.Mission(8)
@@ -151,7 +131,7 @@ namespace MechFish.Tests
                .Until("death fish fires", () => GameRun.Field<GameElement[]>(game.level, "dmissiles").Any(m => m.Active))
                .Run();
 
-            FullGame(() =>
+            GameRun.FullGame(() =>
             {
                 GameRun chase = new GameRun();
                 GameElement chaser = null;
@@ -172,7 +152,7 @@ namespace MechFish.Tests
         [Fact]
         public void EndLevelRanksTheTopThree()
         {
-            OnTitle(game =>
+            GameRun.OnTitle(game =>
             {
                 GameInfo info = game.gameInfo;
                 int[] scores = { 500, 300, 100 };
