@@ -80,9 +80,15 @@ namespace MechFish.Tests
                 .Until("title screen", () => game.activeScene == game.titleScreen && game.titleScreen.fullyloaded);
         }
 
+        // Presses the key and waits for the popup menu to have expanded.
+        public GameRun OpenMenu(Keys key)
+        {
+            return Press(key).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded")).Wait(5);
+        }
+
         public GameRun Menu()
         {
-            return Title().Press(Keys.A).Until("popup menu", () => game.activeScene == game.popupMenu && Field<bool>(game.popupMenu, "mifullyloaded")).Wait(5);
+            return Title().OpenMenu(Keys.A);
         }
 
         public GameRun NewGame()

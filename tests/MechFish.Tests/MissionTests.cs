@@ -64,8 +64,8 @@ namespace MechFish.Tests
             Game1 game = run.game;
             int x = 0;
             run.Mission(0)
-               .Press(Keys.S)
-               .Until("in-game menu", () => game.activeScene == game.popupMenu && !game.level.Enabled && GameRun.Field<bool>(game.popupMenu, "mifullyloaded"))
+               .OpenMenu(Keys.S)
+               .Do(() => Assert.False(game.level.Enabled))
                .Do(() => x = GlobalX(game))
                .Wait(60)
                .Do(() => Assert.Equal(x, GlobalX(game)))
@@ -84,8 +84,7 @@ namespace MechFish.Tests
             Game1 game = run.game;
             run.Mission(0)
                .Do(() => game.playerInfo.score = 777)
-               .Press(Keys.S)
-               .Until("in-game menu", () => game.activeScene == game.popupMenu && GameRun.Field<bool>(game.popupMenu, "mifullyloaded"))
+               .OpenMenu(Keys.S)
                .Hold(Keys.K, 120)
                .Press(Keys.A)
                .Until("high scores", () => game.activeScene == game.highScoreList && !game.highScoreList.bforback)
@@ -102,8 +101,7 @@ namespace MechFish.Tests
             GameRun run = new GameRun();
             Game1 game = run.game;
             run.Mission(0)
-               .Press(Keys.S)
-               .Until("in-game menu", () => game.activeScene == game.popupMenu && GameRun.Field<bool>(game.popupMenu, "mifullyloaded"))
+               .OpenMenu(Keys.S)
                .Press(Keys.K).Wait(20)
                .Press(Keys.A)
                .Until("game list", () => game.activeScene == game.gameList && game.playerInfo.newGameSelected)
