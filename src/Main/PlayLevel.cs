@@ -723,7 +723,7 @@ namespace MechFish
                             chaserahead = true;
                         }
                     }
-                    if (e.Active && e is DeathFish)
+                    else if (e.Active && e is DeathFish)
                     {
 
                         e.Update(playerEl.pos + new Vector2(globalX, 0),movedir);
