@@ -80,6 +80,8 @@ namespace MechFish
 
             bob = gameObj.bob;
 
+            movenum = 0;
+            startpos = pos;
             move = new List<Vector2>();
             if (gameObj.move.Count() > 0)
             {
