@@ -41,11 +41,13 @@ namespace MechFish
             floatoffset = 0;
             jumpstrength = 15;
             jumpresist = 0.4f;
+            floatstrength = 7;
+            floatresist = 1;
         }
 
         public override void Update(Vector2 playerpos, int movedir)
         {
-            if (movedir == 1)
+            if (movedir != 0)
             {
                 moving = playerpos.X > pos.X - 1300 && playerpos.X < pos.X + 1300;
             }
