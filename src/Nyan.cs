@@ -89,8 +89,8 @@ namespace MechFish
             l1.Add(new Vector2(o_size.X, 0f));
 
             //same_y, same_y+o_x
-            l1.Add(o_pos + new Vector2(0, o_bv.Y));
-            l1.Add(o_pos + new Vector2(o_size.X, o_bv.Y));
+            l1.Add(new Vector2(0, o_bv.Y));
+            l1.Add(new Vector2(o_size.X, o_bv.Y));
 
             return collided(pos, o_pos, o_size, l1);
         }
