@@ -20,7 +20,7 @@ namespace MechFish
             gx = 0;
             this.lnum = lnum;
             backColor = Color.SkyBlue;
-            waterBGColor = new Color(backColor.R, backColor.G, backColor.B, 0.3f);
+            waterBGColor = new Color(backColor, 0.3f);
             drawClouds = true;
             cloudColor = Color.White;
             levelSongName = "back1";
