@@ -380,7 +380,7 @@ namespace MechFish
                 else if(activeScene == logoScreen)
                 {
 
-                    for (PlayerIndex playerIndex = PlayerIndex.One; playerIndex < PlayerIndex.Four; playerIndex++)
+                    for (PlayerIndex playerIndex = PlayerIndex.One; playerIndex <= PlayerIndex.Four; playerIndex++)
                     {
                         gps = GamePad.GetState(playerIndex);
                     
@@ -1007,6 +1007,7 @@ namespace MechFish
                         }
 
                         ctrlOrKeybd = true;
+                        break;
                         }
                 }
             return ctrlOrKeybd;
@@ -1069,7 +1070,7 @@ namespace MechFish
                         if (File.Exists(filename))
                         {
                             // Open the file
-                            FileStream stream = File.Open(filename, FileMode.Open);
+                            using FileStream stream = File.Open(filename, FileMode.Open);
 
                             // Read the data from the file
                             XmlSerializer serializer = new XmlSerializer(typeof(GameInfo));
