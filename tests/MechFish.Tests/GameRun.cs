@@ -73,6 +73,14 @@ namespace MechFish.Tests
             return Hold(key, 6);
         }
 
+        // Holds a key the game reads from the keyboard itself, in the list MonoGame's SDL platform keeps.
+        public GameRun HoldKeyboard(Keys key, int frames)
+        {
+            FieldInfo keys = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+            return Do(() => ((List<Keys>)keys.GetValue(null)).Add(key)).Wait(frames)
+                .Do(() => ((List<Keys>)keys.GetValue(null)).Remove(key)).Wait(6);
+        }
+
         // Skips the logo with A, as a player may.
         public GameRun Title()
         {

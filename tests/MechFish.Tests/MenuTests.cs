@@ -6,7 +6,8 @@ namespace MechFish.Tests
 {
     public class MenuTests
     {
-        // Job 3: A opens the popup menu, the stick moves the selection, B closes it.
+        // Job 3: A opens the popup menu, the stick moves the selection, B closes it; Enter opens it too,
+        // and the player keeps the connected controller.
         [Fact]
         public void MenuOpensMovesAndCloses()
         {
@@ -18,6 +19,10 @@ namespace MechFish.Tests
                .Until("HighScores selected", () => game.popupMenu.selected == 1 && game.popupMenu.retval == "HighScores")
                .Press(Keys.B)
                .Until("back on the title", () => game.activeScene == game.titleScreen && !game.popupMenu.Visible)
+               .HoldKeyboard(Keys.Enter, 6)
+               .Until("menu from Enter", () => game.activeScene == game.popupMenu)
+               .Wait(30)
+               .Do(() => Assert.Same(game.popupMenu, game.activeScene))
                .Run();
         }
 

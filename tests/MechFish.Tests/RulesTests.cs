@@ -9,7 +9,8 @@ namespace MechFish.Tests
     public class RulesTests
     {
         // A level string builds its elements: a checkpoint for each 'c', 200 apart for each space,
-        // the end after the last one; and each mission names the missions it unlocks.
+        // the end after the last one; each mission names the missions it unlocks; the water keeps
+        // the sky's tint unless the mission sets its own.
         [Fact]
         public void LevelStringBuildsElements()
         {
@@ -23,11 +24,13 @@ namespace MechFish.Tests
                 Assert.Equal(2, level.el.Count(e => e.gameObj.name == "spr_crate" && e.pos.X < level.checkpoints[1] && e.pos.Y == 400));
                 Assert.Equal(new List<int> { 2 }, level.levelToUnlock);
                 Assert.Equal(new List<int> { 8, 9, 10 }, new Level(game, 7, "").levelToUnlock);
+                Assert.Equal(Color.SkyBlue.ToVector3(), GameRun.Field<Color>(level, "waterBGColor").ToVector3());
             });
         }
 
-        // GameObj.collided hits where a point of the other object is on an opaque pixel inside the box,
-        // and misses when the boxes overlap but no point is inside, or the boxes are apart.
+        // GameObj.collided hits where a point of the other object (a corner or the middle of a side) is
+        // on an opaque pixel inside the box, and misses when the boxes overlap but no point is inside,
+        // or the boxes are apart.
         [Fact]
         public void CollidedHitsOpaquePixelsInsideTheBox()
         {
@@ -37,6 +40,7 @@ namespace MechFish.Tests
                 Vector2 at = new Vector2(100, 100);
                 Assert.True(crate.collided(at, new Vector2(120, 120), new Vector2(10, 10)));
                 Assert.False(crate.collided(at, new Vector2(200, 200), new Vector2(10, 10)));
+                Assert.True(crate.collided(at, new Vector2(130, 80), new Vector2(40, 100)));
                 List<Vector2> outside = new List<Vector2> { new Vector2(0, 0) };
                 List<Vector2> inside = new List<Vector2> { new Vector2(0, 0), new Vector2(30, 30) };
                 Assert.False(crate.collided(at, new Vector2(90, 90), new Vector2(40, 40), outside));
@@ -116,7 +120,8 @@ namespace MechFish.Tests
                .Run();
         }
 
-        // A death fish ahead is announced, then fires back; a chaser mine the fish has passed chases it.
+        // A death fish ahead is announced, then fires back; a chaser mine the fish has passed chases it,
+        // and is updated once a frame.
         [Fact]
         public void DeathFishFiresAndChaserChases()
         {
@@ -136,8 +141,11 @@ namespace MechFish.Tests
                 GameRun chase = new GameRun();
                 GameElement chaser = null;
                 float y = 0;
+                int skipped = 0;
                 chase.Mission(5)
                    .Do(() => chaser = chase.game.level.el.First(e => e.GetType().Name == "ChaserBomb"))
+                   .Do(() => skipped = chaser.animFramesSkipped)
+                   .Do(() => Assert.Equal((skipped + 1) % (chaser.gameObj.animFrameSkip + 1), chaser.animFramesSkipped))
                    .Do(() => y = chaser.pos.Y)
                    .Do(() => GameRun.SetField(chase.game.level, "globalX", (int)chaser.pos.X + 300))
                    .Until("chasing", () => GameRun.Field<bool>(chaser, "chasing"))
