@@ -65,7 +65,12 @@ namespace MechFish.Tests
 
         public GameRun Hold(Keys key, int frames)
         {
-            return Do(() => pad.Held.Add(key)).Wait(frames).Do(() => pad.Held.Remove(key)).Wait(6);
+            return Hold(pad.Held, key, frames);
+        }
+
+        GameRun Hold(List<Keys> held, Keys key, int frames)
+        {
+            return Do(() => held.Add(key)).Wait(frames).Do(() => held.Remove(key)).Wait(6);
         }
 
         public GameRun Press(Keys key)
@@ -73,12 +78,11 @@ namespace MechFish.Tests
             return Hold(key, 6);
         }
 
-        // Holds a key the game reads from the keyboard itself, in the list MonoGame's SDL platform keeps.
+        // Holds a key the game reads from the keyboard itself, in the list MonoGame's SDL platform keeps
+        // (set when the game is constructed).
         public GameRun HoldKeyboard(Keys key, int frames)
         {
-            FieldInfo keys = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
-            return Do(() => ((List<Keys>)keys.GetValue(null)).Add(key)).Wait(frames)
-                .Do(() => ((List<Keys>)keys.GetValue(null)).Remove(key)).Wait(6);
+            return Hold((List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null), key, frames);
         }
 
         // Skips the logo with A, as a player may.
