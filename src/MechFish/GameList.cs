@@ -82,8 +82,8 @@ namespace MechFish
             }
             else
             {
-                int i = Math.Sign(gamePadState.ThumbSticks.Left.Y);
-                if (i == 0 && !keyboardState.IsKeyDown(Keys.Down) && !keyboardState.IsKeyDown(Keys.Up))
+                int leftStickDirection = Math.Sign(gamePadState.ThumbSticks.Left.Y);
+                if (leftStickDirection == 0 && !keyboardState.IsKeyDown(Keys.Down) && !keyboardState.IsKeyDown(Keys.Up))
                 {
                     if (gamePadState.DPad.Down != ButtonState.Pressed && gamePadState.DPad.Up != ButtonState.Pressed)
                     {
@@ -92,10 +92,10 @@ namespace MechFish
                 }
                 if (leftstickreleased)
                 {
-                    if (i != 0 || keyboardState.IsKeyDown(Keys.Down) || keyboardState.IsKeyDown(Keys.Up) || gamePadState.DPad.Down == ButtonState.Pressed || gamePadState.DPad.Up == ButtonState.Pressed)
+                    if (leftStickDirection != 0 || keyboardState.IsKeyDown(Keys.Down) || keyboardState.IsKeyDown(Keys.Up) || gamePadState.DPad.Down == ButtonState.Pressed || gamePadState.DPad.Up == ButtonState.Pressed)
                     {
 
-                        bool poop = false;
+                        bool parsed = false;
                         sticktime = gameTime;
                         leftstickreleased = false;
                         leftstickreleasedtimer = 15;
@@ -107,21 +107,21 @@ namespace MechFish
                         {
                             gamenum--;
                         }
-                        poop = true;
-                        gamenum -= i;
-                        if (i!=0)
-                            poop = true;
+                        parsed = true;
+                        gamenum -= leftStickDirection;
+                        if (leftStickDirection!=0)
+                            parsed = true;
                         if (gamenum < 0)
                         {
                             gamenum = 0;
-                            poop = false;
+                            parsed = false;
                         }
                         if (gamenum > 9)
                         {
                             gamenum = 9;
-                            poop = false;
+                            parsed = false;
                         }
-                        if (poop)
+                        if (parsed)
                             soundBank.PlayCue("GetCrate");
                     }
                 }

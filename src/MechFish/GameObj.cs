@@ -33,11 +33,11 @@ namespace MechFish
 
         public GameObj(Game game, string spr_tex)
         {
-            Texture2D blah = game.Content.Load<Texture2D>(spr_tex);
+            Texture2D texture = game.Content.Load<Texture2D>(spr_tex);
             name = spr_tex;
             tex = new List<Texture2D>();
-            tex.Add(blah);
-            size = new Vector2(blah.Width, blah.Height);
+            tex.Add(texture);
+            size = new Vector2(texture.Width, texture.Height);
 
             hitPoint = new List<Vector2>();
             move = new List<Vector2>();
@@ -46,15 +46,15 @@ namespace MechFish
 
         public GameObj(Game game, string spr_tex, int animFramesX, int animFramesY, int animReps, int animFrameSkip)
         {
-            Texture2D blah = game.Content.Load<Texture2D>(spr_tex);
+            Texture2D texture = game.Content.Load<Texture2D>(spr_tex);
             animated = true;
             name = spr_tex;
             tex = new List<Texture2D>();
-            tex.Add(blah);
+            tex.Add(texture);
             this.animReps = animReps;
             this.animFrameSkip = animFrameSkip;
             this.animFrames = new Vector2(animFramesX, animFramesY);
-            size = new Vector2(blah.Width / animFramesX, blah.Height / animFramesY);
+            size = new Vector2(texture.Width / animFramesX, texture.Height / animFramesY);
             randomstartframe = false;
 
             hitPoint = new List<Vector2>();
@@ -64,8 +64,8 @@ namespace MechFish
 
         public void addTexture(Game game, string texname)
         {
-            Texture2D blah = game.Content.Load<Texture2D>(texname);
-            tex.Add(blah);
+            Texture2D texture = game.Content.Load<Texture2D>(texname);
+            tex.Add(texture);
         }
 
         public void setHitPoints(int[] h)
@@ -105,13 +105,13 @@ namespace MechFish
             {
                 for (int i = 0; i < hp.Count; i ++)
                 {
-                    Vector2 j = hp[i] + o_pos;
-                    if (j.X > pos.X && j.X < pos.X + size.X &&
-                        j.Y > pos.Y && j.Y < pos.Y + size.Y)
+                    Vector2 point = hp[i] + o_pos;
+                    if (point.X > pos.X && point.X < pos.X + size.X &&
+                        point.Y > pos.Y && point.Y < pos.Y + size.Y)
                     {
                         Color[] testcolor = new Color[1];
                         tex[0].GetData<Color>(0,
-                            new Rectangle((int)(j.X - pos.X), (int)(j.Y - pos.Y), 1, 1),
+                            new Rectangle((int)(point.X - pos.X), (int)(point.Y - pos.Y), 1, 1),
                             testcolor, 0, 1);
                         if (testcolor[0].A > 0)
                         {

@@ -64,16 +64,16 @@ namespace MechFish
 
             if (titlefullyloaded)
             {
-                float a = 1280 / 2 * envscale;
-                float b = 720 / 2 * envscale;
+                float halfwidth = 1280 / 2 * envscale;
+                float halfheight = 720 / 2 * envscale;
 
-                int x = (int)((1280/2)-a);
-                int y = (int)((1280) * envscale);
+                int x = (int)((1280/2)-halfwidth);
+                int width = (int)((1280) * envscale);
 
-                int z= (int)((720/2)-b);
-                int c = (int)((720) * envscale);
+                int y = (int)((720/2)-halfheight);
+                int height = (int)((720) * envscale);
 
-                spriteBatch.Draw(envelope, new Rectangle(x, z, y, c), Color.White);
+                spriteBatch.Draw(envelope, new Rectangle(x, y, width, height), Color.White);
                 if (fullyloaded)
                 {
                     spriteBatch.Draw(b_a, new Vector2(600, 552), Color.White);
