@@ -155,8 +155,7 @@ namespace MechFish
         {
             if (gameObj.objOnDestroy != null) //change to obj that does something or just disipates out
             {
-                Vector2 offset=gameObj.objOnDestroyOffset;
-                this.pos += offset;
+                this.pos += gameObj.objOnDestroyOffset;
                 this.setGameObj(gameObj.objOnDestroy);
                 this.destroying = true;
             }

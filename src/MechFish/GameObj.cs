@@ -64,8 +64,7 @@ namespace MechFish
 
         public void addTexture(Game game, string texname)
         {
-            Texture2D texture = game.Content.Load<Texture2D>(texname);
-            tex.Add(texture);
+            tex.Add(game.Content.Load<Texture2D>(texname));
         }
 
         public void setHitPoints(int[] h)

@@ -396,8 +396,7 @@ namespace MechFish
                     Color hschrometext = Color.DarkGray;
                     Color hschroneshadow = Color.Black;
                     drawOutlineText("Best Level Score (this game): ", 750, 125, hschrometext, hschroneshadow);
-                    int bestlvlscore = gameInfo.gameBestLevelScore[levelNum * 10 + playerInfo.gamenum];
-                    drawOutlineText("" + bestlvlscore,
+                    drawOutlineText("" + gameInfo.gameBestLevelScore[levelNum * 10 + playerInfo.gamenum],
                         750, 150, hschrometext, hschroneshadow);
 
                     drawOutlineText("Best Level Time Bonus (this game): ", 750, 200, hschrometext, hschroneshadow);

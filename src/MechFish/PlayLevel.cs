@@ -267,7 +267,6 @@ namespace MechFish
         public override void Initialize()
         {
             startdelay = 50;
-            GamePadState currentState = GamePad.GetState(playerInfo.playerIndex);
             movedir = 1;
             if(movedir==1) playerObj=playerObj_f;
 
