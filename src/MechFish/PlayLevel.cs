@@ -447,7 +447,7 @@ namespace MechFish
                                 {
                                     if ((playerEl.pos.X + globalX) >= checkpoints[i])
                                     {
-                                        globalX = checkpoints[i] - dmissiletimerdefault;
+                                        globalX = checkpoints[i] - 100;
                                         i = 0;
                                     }
                                 }
